@@ -208,7 +208,7 @@ public static class Program
         Text pickupText = canvas.Find("PickupText").GetComponent<Text>();
         weaponManager weapons = player.GetComponent<weaponManager>();
         string status = string.Format(CultureInfo.InvariantCulture, "t={0:F2} pos={1} yaw={2:F0} tilt={3:F0} | Health {4} | Ammo {5}",
-            Time.time, body.position, Math.Atan2(body.forward.x, body.forward.z) * 180 / Math.PI, Math.Asin(look.y) * 180 / Math.PI,
+            Time.time, body.position, Math.Atan2(body.forward.x, body.forward.z) * 180 / Math.PI, Math.Asin(Math.Clamp(look.y, -1, 1)) * 180 / Math.PI,
             canvas.Find("Health").GetComponent<Text>().text, canvas.Find("AmmoCount").GetComponent<Text>().text);
         status += pickupText.enabled ? " | " + pickupText.text : "";
         status += canvas.Find("HitMarker").GetComponent<Image>().enabled ? " | HIT" : "";
