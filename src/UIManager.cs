@@ -29,6 +29,7 @@ public class UIManager : NetworkBehaviour
         pickupUI.enabled = false;
 
         healthUI.text = playerHealth.GetHealth().ToString();
+        ammoUI.text = weaponScript.GetObjFromId(weaponScript.weapons[weaponScript.selected]).GetComponent<Usable>().GetAmmoString();
     }
 
     public void ShowPickupPrompt(string name)

@@ -17,92 +17,92 @@ public class MovementTests
     [Fact]
     public void WalkMovesForwardAtMoveSpeedAndStaysOnTheGround()
     {
-        Program.Run("50 Vertical=1");
+        Play.Run("50 Vertical=1");
         Assert.Equal(12f, Position.z, 0.01f);
-        Program.Run("100");
+        Play.Run("100");
         Assert.Equal(1f, Position.y, 0.01f);
     }
 
     [Fact]
     public void JumpLiftsAndLandsOnlyFromTheGround()
     {
-        Program.Run("1 Jump");
-        Program.Run("14");
+        Play.Run("1 Jump");
+        Play.Run("14");
         Assert.True(Position.y > 2f);
-        Program.Run("1 Jump");
-        Program.Run("14");
+        Play.Run("1 Jump");
+        Play.Run("14");
         Assert.True(Position.y < 2.6f);
-        Program.Run("50");
+        Play.Run("50");
         Assert.Equal(1f, Position.y, 0.05f);
     }
 
     [Fact]
     public void PadsSetTheModifierWhichGoesBackToOneOffThem()
     {
-        Program.Run("17 Horizontal=-1");
-        Program.Run("34 Vertical=-1");
+        Play.Run("17 Horizontal=-1");
+        Play.Run("34 Vertical=-1");
         Assert.Equal(0.5f, Modifier, 0.02f);
-        Program.Run("20 Vertical=1");
-        Program.Run("1");
+        Play.Run("20 Vertical=1");
+        Play.Run("1");
         float off = Modifier;
-        Program.Run("10");
+        Play.Run("10");
         Assert.Equal(off + 0.1f, Modifier, 0.001f);
-        Program.Run("100");
+        Play.Run("100");
         Assert.Equal(1f, Modifier);
 
         Program.Build();
-        Program.Run("34 Horizontal=-1");
-        Program.Run("30 Vertical=-1");
+        Play.Run("34 Horizontal=-1");
+        Play.Run("30 Vertical=-1");
         Assert.Equal(2f, Modifier, 0.02f);
     }
 
     [Fact]
     public void WallRunFallsSlowerAlongTheWallAndTheGroundEndsIt()
     {
-        Program.Run("1 Jump");
-        Program.Run("28");
+        Play.Run("1 Jump");
+        Play.Run("28");
         Vector3 start = Position;
-        Program.Run("20 Horizontal=1");
+        Play.Run("20 Horizontal=1");
         Assert.Equal(start.z + 4.8f, Position.z, 0.3f);
         float wallRunDrop = start.y - Position.y;
 
         Program.Build();
-        Program.Run("1 Jump");
-        Program.Run("28");
-        Program.Run("20");
+        Play.Run("1 Jump");
+        Play.Run("28");
+        Play.Run("20");
         Assert.True(wallRunDrop < (start.y - Position.y) / 2);
     }
 
     [Fact]
     public void WallRunEndsOnTheGroundAndWallJumpThrowsUpAndOff()
     {
-        Program.Run("1 Jump");
-        Program.Run("28");
-        Program.Run("50 Horizontal=1");
+        Play.Run("1 Jump");
+        Play.Run("28");
+        Play.Run("50 Horizontal=1");
         Vector3 landed = Position;
-        Program.Run("10 Horizontal=1");
+        Play.Run("10 Horizontal=1");
         Assert.Equal(1f, Position.y, 0.05f);
         Assert.Equal(landed.z, Position.z, 0.01f);
 
         Program.Build();
-        Program.Run("1 Jump");
-        Program.Run("10");
-        Program.Run("10 Horizontal=1");
+        Play.Run("1 Jump");
+        Play.Run("10");
+        Play.Run("10 Horizontal=1");
         Vector3 running = Position;
-        Program.Run("1 Jump");
+        Play.Run("1 Jump");
         Assert.True(Position.x < running.x - 0.2f && Position.y > running.y);
     }
 
     [Fact]
     public void MouseTurnsThePlayerAndTiltsTheCameraUpToNinety()
     {
-        Program.Run("45 MouseX=-1");
+        Play.Run("45 MouseX=-1");
         Assert.Equal(-1f, Program.player.transform.forward.x, 0.01f);
-        Program.Run("10 Vertical=1");
+        Play.Run("10 Vertical=1");
         Assert.Equal(-2.4f, Position.x, 0.01f);
-        Program.Run("10 MouseY=1");
+        Play.Run("10 MouseY=1");
         Assert.Equal(Mathf.Sin(20 * Mathf.PI / 180), Camera.main.transform.forward.y, 0.01f);
-        Program.Run("100 MouseY=-1");
+        Play.Run("100 MouseY=-1");
         Assert.Equal(-1f, Camera.main.transform.forward.y, 0.001f);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
     }
