@@ -18,24 +18,16 @@ public class HealthTests
         Assert.Contains(obj.transform.position.ToString(), spawns);
     }
 
-    static void ShootSevenTimes()
-    {
-        for (int i = 0; i < 7; i++)
-        {
-            Play.Run("13 Mouse0");
-        }
-    }
-
     [Fact]
     public void ShotCrateIsDestroyedAndShotPlayerRespawnsAtASpawn()
     {
-        ShootSevenTimes();
+        Play.Run(Enumerable.Repeat("13 Mouse0", 7).ToArray());
         Assert.False(Program.crate);
         Assert.DoesNotContain("Crate", Program.Status());
 
         Play.Run("45 MouseX=-1", "1 R", "55");
         Assert.Contains("Target 85", Play.Run("13 Mouse0"));
-        ShootSevenTimes();
+        Play.Run(Enumerable.Repeat("13 Mouse0", 7).ToArray());
         Assert.True(Program.target);
         Assert.Contains("Target 100", Program.Status());
         AssertAtASpawn(Program.target);

@@ -73,11 +73,7 @@ public class WeaponTests
         Assert.Contains("Ammo 7/7", Play.Run("1 R"));
         Assert.Contains("Ammo ---", Play.Run("1 Mouse0", "1 R"));
         Assert.Contains("Ammo 7/7", Play.Run("55"));
-        for (int i = 0; i < 7; i++)
-        {
-            Play.Run("13 Mouse0");
-        }
-        Assert.Contains("Ammo 0/7", Program.Status());
+        Assert.Contains("Ammo 0/7", Play.Run(Enumerable.Repeat("13 Mouse0", 7).ToArray()));
         Assert.Contains("Ammo ---", Play.Run("1 Mouse0"));
         Assert.Contains("Ammo 7/7", Play.Run("55"));
     }
