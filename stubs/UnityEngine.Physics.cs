@@ -92,10 +92,12 @@ namespace UnityEngine
         {
             return Colliders(layerMask).Where(c =>
             {
+                Vector3 min = c.Min;
+                Vector3 max = c.Max;
                 Vector3 closest = position;
                 for (int axis = 0; axis < 3; axis++)
                 {
-                    closest[axis] = Mathf.Clamp(position[axis], c.Min[axis], c.Max[axis]);
+                    closest[axis] = Mathf.Clamp(position[axis], min[axis], max[axis]);
                 }
                 return Vector3.Distance(closest, position) <= radius;
             }).ToArray();
@@ -112,13 +114,15 @@ namespace UnityEngine
             Vector3 d = direction.normalized;
             foreach (Collider c in Colliders(layerMask))
             {
+                Vector3 toMin = c.Min - origin;
+                Vector3 toMax = c.Max - origin;
                 float near = 0;
                 float far = hitInfo.distance;
                 bool inside = true;
                 for (int axis = 0; axis < 3; axis++)
                 {
-                    float lo = c.Min[axis] - origin[axis];
-                    float hi = c.Max[axis] - origin[axis];
+                    float lo = toMin[axis];
+                    float hi = toMax[axis];
                     inside &= lo < 0 && hi > 0;
                     if (d[axis] == 0)
                     {
