@@ -17,13 +17,13 @@ public class Pickup : NetworkBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!isServer)
+        if (!isClient)
             return;
 
         Collider[] cols = Physics.OverlapSphere(body.transform.position, pickupRange);
         foreach (Collider col in cols)
         {
-            if (col.gameObject.tag == "Player")
+            if (col.gameObject.tag == "Player" && col.GetComponent<weaponManager>().hasAuthority)
             {
                 if (col.gameObject.GetComponent<UIManager>())
                     col.gameObject.GetComponent<UIManager>().ShowPickupPrompt(pickup_id.ToString());

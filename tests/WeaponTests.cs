@@ -116,5 +116,11 @@ public class WeaponTests
         Play.Run("1 Scroll=1", "1 Q", "1 Scroll=1", "20 Horizontal=-1", "20 Vertical=1");
         Assert.Contains("slots *Pistol Unarmed", Program.Status());
         Assert.Contains("slots Pistol *Rifle", Play.Run("1 F", "1"));
+
+        Program.Build();
+        uint[] targetSlots = Program.target.GetComponent<weaponManager>().weapons.ToArray();
+        Program.target.transform.position = Program.pickup.transform.position;
+        Play.Run("1 F", "1");
+        Assert.Equal(targetSlots, Program.target.GetComponent<weaponManager>().weapons);
     }
 }
