@@ -236,7 +236,7 @@ public class weaponManager : NetworkBehaviour
         RpcPickup(pickup_id);
     }
 
-    [ClientRpc]
+    [Server]
     void RpcPickup(int pickup_id)
     {
         if (GetObjFromId(weapons[0]).TryGetComponent(out Unarmed unarmed))
