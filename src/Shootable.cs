@@ -153,6 +153,7 @@ public class Shootable : NetworkBehaviour
     public void Respawn()
     {
         int index = Random.Range(0, spawns.Count);
+        health = 100f;
 
         RpcRespawn(index);
 
