@@ -120,6 +120,8 @@ public static class Program
         weapons.unarmedPrefab = unarmed;
         body.AddComponent<Shootable>();
         body.AddComponent<UIManager>();
+        body.AddComponent<NetworkTransformChild>(); // one for each weapon slot, as on the player prefab
+        body.AddComponent<NetworkTransformChild>();
         body.AddComponent<NetworkIdentity>().hasAuthority = authority;
         NetworkServer.Spawn(body);
         return body;

@@ -24,13 +24,13 @@ public class weaponManager : NetworkBehaviour
 
         if (isServer)
         {
-            var nt = gameObject.AddComponent<NetworkTransformChild>();
+            var nt = gameObject.GetComponents<NetworkTransformChild>()[0];
             var instance = Instantiate(prefabs[0]);
             nt.target = instance.transform;
             NetworkServer.Spawn(instance);
             weapons.Add(instance.GetComponent<NetworkIdentity>().netId);
 
-            var nt2 = gameObject.AddComponent<NetworkTransformChild>();
+            var nt2 = gameObject.GetComponents<NetworkTransformChild>()[1];
             var instance2 = Instantiate(prefabs[1]);
             nt2.target = instance2.transform;
             NetworkServer.Spawn(instance2);
