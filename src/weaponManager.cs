@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Mirror;
 
@@ -10,7 +11,7 @@ public class weaponManager : NetworkBehaviour
     public GameObject camera;
 
     // Start is called before the first frame update
-    void Start()
+    IEnumerator Start()
     {
         // Basically just creates some primitive third person weapons
         if (!hasAuthority)
@@ -35,6 +36,11 @@ public class weaponManager : NetworkBehaviour
             nt2.target = instance2.transform;
             NetworkServer.Spawn(instance2);
             weapons.Add(instance2.GetComponent<NetworkIdentity>().netId);
+        }
+
+        while (weapons.Count < 2) // a remote client waits for the server's list to sync
+        {
+            yield return null;
         }
 
         if (isClient)
