@@ -217,7 +217,7 @@ public class playerMovement : NetworkBehaviour
     void StartWallRun()
     {
         lastWallDir = orientation.forward;
-        GameObject obj = Physics.OverlapSphere(transform.position, 1)[0].gameObject;
+        GameObject obj = Physics.OverlapSphere(transform.position, 1, wallMask)[0].gameObject;
         if (lastWall == obj)
         {
             if (!(wallRunTimer == 0)) 
