@@ -111,7 +111,7 @@ public class Rifle : Usable
 
     public override GameObject Drop()
     {
-        GameObject newObj = Instantiate(pickupPrefab, transform.position + transform.forward, transform.rotation * Quaternion.Euler(Vector3.up * 160) * Quaternion.Euler(Vector3.forward * 20)) as GameObject;
+        GameObject newObj = Instantiate(pickupPrefab, transform.position + transform.forward, transform.rotation * Quaternion.Euler(Vector3.up * 160) * Quaternion.Euler(Vector3.forward * 20));
         NetworkServer.Spawn(newObj);
 
         Rigidbody body = newObj.transform.GetChild(0).GetComponent<Rigidbody>();
