@@ -239,11 +239,11 @@ public class weaponManager : NetworkBehaviour
     [Command]
     void CmdPickup(int pickup_id)
     {
-        RpcPickup(pickup_id);
+        ServerPickup(pickup_id);
     }
 
     [Server]
-    void RpcPickup(int pickup_id)
+    void ServerPickup(int pickup_id)
     {
         if (GetObjFromId(weapons[0]).TryGetComponent(out Unarmed unarmed))
         {
