@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J14–J17 through the example's scene and its input lines.
+// Damage, hazards, regeneration, respawn and the health on the HUD through the example's scene and its input lines.
 public class HealthTests
 {
     public HealthTests()

@@ -3,7 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// J1–J5 through the example's scene and its input lines.
+// Walking, jumping, pads, wall running and mouse look through the example's scene and its input lines.
 public class MovementTests
 {
     public MovementTests()

@@ -5,7 +5,7 @@ using Mirror;
 using UnityEngine;
 using Xunit;
 
-// J6–J13 through the example's scene and its input lines; the status line shows the HUD and the slots.
+// Loadout, scrolling, shooting, reloads, drops and pickups through the example's scene and its input lines; the status line shows the HUD and the slots.
 public class WeaponTests
 {
     public WeaponTests()
